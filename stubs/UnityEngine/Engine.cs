@@ -155,8 +155,8 @@ namespace UnityEngine
         {
             down.Clear();
             up.Clear();
-            down.UnionWith(pressed.Where(held.Add));
             up.UnionWith(released.Where(held.Remove));
+            down.UnionWith(pressed.Where(held.Add));
             pressed.Clear();
             released.Clear();
         }
