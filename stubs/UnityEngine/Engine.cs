@@ -196,12 +196,10 @@ namespace UnityEngine
         public bool GetBool(string name) => values.TryGetValue(name, out var value) && value;
     }
 
-    /// <summary>Nothing is drawn: Play only marks the effect as started.</summary>
+    /// <summary>Nothing is drawn, so Play has nothing to start.</summary>
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
-        public void Play() => isPlaying = true;
+        public void Play() { }
     }
 
     /// <summary>Art is not had here: a sprite is a blank placeholder with a name.</summary>
