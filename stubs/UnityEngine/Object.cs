@@ -107,11 +107,10 @@ namespace UnityEngine
     public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
+        internal Transform parent;
         public Vector3 localPosition;
         public Quaternion rotation = Quaternion.identity;
         public Vector3 localScale = new Vector3(1f, 1f, 1f);
-
-        public Transform parent { get; private set; }
 
         // Parents only move their children; their rotation and scale are not passed on.
         public Vector3 position
