@@ -52,7 +52,7 @@ namespace UnityEngine
             Physics2D.Step(Time.deltaTime);
             foreach (var script in Scripts().Where(s => s.started))
             {
-                if (!script.destroyed && script.gameObject.activeInHierarchy)
+                if (script.gameObject.activeInHierarchy)
                     Send(script, "Update");
             }
             foreach (var routine in routines.ToArray())
