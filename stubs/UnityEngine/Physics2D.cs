@@ -114,13 +114,14 @@ namespace UnityEngine
                 body.position += body.velocity * dt;
             }
             var colliders = Object.FindObjectsOfType<Collider2D>();
+            var bodies = colliders.Select(c => c.GetComponent<Rigidbody2D>()).ToArray();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Length; i++)
             {
                 for (int j = 0; j < colliders.Length; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D bodyA = a.GetComponent<Rigidbody2D>(), bodyB = b.GetComponent<Rigidbody2D>();
+                    Rigidbody2D bodyA = bodies[i], bodyB = bodies[j];
                     // Each pair once, with a body on the first side.
                     if (bodyA == null || (bodyB != null && j <= i) || ignored.Contains((a, b)) || !Touch(a, b, bodyB == null ? bodyA : null))
                         continue;
