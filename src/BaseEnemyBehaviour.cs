@@ -45,8 +45,8 @@ public class BaseEnemyBehaviour : MonoBehaviour
         else
         {
             animator.SetBool("playerDetected", false);
-            // Clearing the flag here lets a fresh detection start a new delay even while an older
-            // coroutine is still pending.
+            // Leaving range stops the pending shot, so a fresh detection starts a new delay.
+            StopAllCoroutines();
             isWaitingToShoot = false;
             playerTransform = null;
         }
@@ -114,8 +114,8 @@ public class BaseEnemyBehaviour : MonoBehaviour
 
         yield return new WaitForSeconds(delay);
 
-        // The player may have left range during the wait; Update clears playerTransform then,
-        // which cancels the shot.
+        // Leaving range during the wait stops this coroutine; a player destroyed meanwhile
+        // cancels the shot here.
         if (playerTransform != null)
         {
             Shoot();

@@ -173,7 +173,7 @@ public class GameManager : MonoBehaviour
                 obj.name == "Audio")
                 continue;
 
-            if (restartButton != null && obj.transform.IsChildOf(restartButton.transform))
+            if (nextButton != null && obj.transform.IsChildOf(nextButton.transform))
                 continue;
 
             if (levelWinObject != null && obj.transform.IsChildOf(levelWinObject.transform))

@@ -220,7 +220,13 @@ public class PlayerController : MonoBehaviour
 
         foreach (RaycastHit2D hit in hits)
         {
-
+            // The dash ends against the first wall on its way, and nothing behind it is reached.
+            if (hit.collider != null && hit.collider.CompareTag("Wall"))
+            {
+                float halfWidth = GetComponent<Collider2D>().bounds.size.x * 0.5f;
+                endPosition.x = Mathf.Clamp(startPosition.x + dashDirection * (hit.distance - halfWidth), -8.4f, 8.4f);
+                break;
+            }
 
             if (hit.collider != null && hit.collider.CompareTag("baseEnemy"))
             {

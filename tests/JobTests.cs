@@ -112,6 +112,13 @@ public class JobTests
         Game.Do("K");
         Assert.Equal(8.4f, X, 2);
         Assert.Empty(Tagged("baseEnemy"));
+        // A wall on the way ends the dash against it.
+        Game.Open(1);
+        var wall = new GameObject("Wall") { tag = "Wall" };
+        wall.AddComponent<BoxCollider2D>().size = new Vector2(1f, 4f);
+        wall.transform.position = new Vector3(-3f, -3f, 0f);
+        Game.Do("K");
+        Assert.Equal(-4f, X, 2);
     }
 
     [Fact]
@@ -134,6 +141,15 @@ public class JobTests
             Vector2 flight = bullet.GetComponent<Rigidbody2D>().velocity.normalized;
             Assert.True(aim.x * flight.x + aim.y * flight.y > 0.9f);
         }
+        // Stepping out of range and back in before the shot keeps one shot a cycle.
+        Game.Open(1);
+        Sturdy();
+        Game.Do("D 4");
+        Game.Do("A 4");
+        Game.Do("D 4");
+        var shots = new HashSet<GameObject>();
+        Until(() => { shots.UnionWith(Tagged("Projectile")); return false; }, 270);
+        Assert.Equal(2, shots.Count);
     }
 
     [Fact]
@@ -169,8 +185,10 @@ public class JobTests
         ClearLevelOne();
         Assert.Equal(0, PlayerPrefs.GetInt("LastCompletedLevel", -1));
         Assert.True(Manager.door.GetComponent<Animator>().GetBool("isLevelWon"));
+        new GameObject("Label").transform.SetParent(Manager.nextButton.transform);
         Game.Do("D 90");
         Assert.True(Manager.levelWinObject.activeInHierarchy);
+        Assert.NotNull(GameObject.Find("Label"));
         Assert.Null(Player);
         Game.Do("click next");
         Assert.Equal(2, SceneManager.GetActiveScene().buildIndex);

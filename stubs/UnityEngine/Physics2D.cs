@@ -56,6 +56,7 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
+        public float distance;
     }
 
     public static class Physics2D
@@ -81,7 +82,7 @@ namespace UnityEngine
             Object.FindObjectsOfType<Collider2D>()
                 .Select(c => (collider: c, at: Entry(c.bounds, origin, direction.normalized, distance)))
                 .Where(hit => hit.at >= 0f).OrderBy(hit => hit.at)
-                .Select(hit => new RaycastHit2D { collider = hit.collider }).ToArray();
+                .Select(hit => new RaycastHit2D { collider = hit.collider, distance = hit.at }).ToArray();
 
         static float Distance(Bounds b, Vector2 p)
         {
