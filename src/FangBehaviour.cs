@@ -161,9 +161,9 @@ public class FangBehaviour : MonoBehaviour, IBossDamageable
     }
     IEnumerator ShakeEffect(float duration, float magnitude)
     {
-        // The shake is restored to this position afterward; if the body moves during the shake,
-        // that movement is undone.
-        Vector3 originalPos = transform.localPosition;
+        // Each offset replaces the last one on top of wherever the body has moved, and the last
+        // is taken back when the shake ends, so hops, knockbacks and dashes are kept.
+        Vector3 shakeOffset = Vector3.zero;
         float elapsed = 0f;
 
         while (elapsed < duration)
@@ -171,11 +171,13 @@ public class FangBehaviour : MonoBehaviour, IBossDamageable
             float x = Random.Range(-1f, 1f) * magnitude;
             float y = Random.Range(-1f, 1f) * magnitude;
 
-            transform.localPosition = originalPos + new Vector3(x, y, 0);
+            Vector3 nextOffset = new Vector3(x, y, 0);
+            transform.localPosition += nextOffset - shakeOffset;
+            shakeOffset = nextOffset;
             elapsed += Time.deltaTime;
             yield return null;
         }
-        transform.localPosition = originalPos;
+        transform.localPosition -= shakeOffset;
     }
 
 }

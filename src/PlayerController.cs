@@ -42,6 +42,9 @@ public class PlayerController : MonoBehaviour
 
     void Update()
     {
+        // The pause menu sets timeScale to 0; no key acts on the player until it resumes.
+        if (Time.timeScale == 0f)
+            return;
         HandleMovement();
         HandleJump();      
         HandleAttack();

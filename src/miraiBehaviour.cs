@@ -141,9 +141,9 @@ public class miraiBehaviour : MonoBehaviour, IBossDamageable
     }
     private IEnumerator ShakeEffect(float duration, float magnitude)
     {
-        // Offsets are applied to the position saved here, and that position is restored when the
-        // shake ends.
-        Vector3 originalPos = transform.localPosition;
+        // Each offset replaces the last one on top of wherever the body has moved, and the last
+        // is taken back when the shake ends, so jumps, rebounds and other shakes are kept.
+        Vector3 shakeOffset = Vector3.zero;
 
         float elapsed = 0f;
 
@@ -152,13 +152,15 @@ public class miraiBehaviour : MonoBehaviour, IBossDamageable
             float offsetX = UnityEngine.Random.Range(-1f, 1f) * magnitude;
 
 
-            transform.localPosition = originalPos + new Vector3(offsetX, 0.5f, 0f);
+            Vector3 nextOffset = new Vector3(offsetX, 0.5f, 0f);
+            transform.localPosition += nextOffset - shakeOffset;
+            shakeOffset = nextOffset;
 
             elapsed += Time.deltaTime;
             yield return null;
         }
 
-        transform.localPosition = originalPos;
+        transform.localPosition -= shakeOffset;
     }
 
 }
