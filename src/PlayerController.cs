@@ -56,7 +56,7 @@ public class PlayerController : MonoBehaviour
     {
         // Starts from the current rotation so facing stays the same when no move happens. If both
         // directions are held, D wins because it is applied last.
-        Quaternion triggerRot = transform.rotation;
+        Quaternion targetRotation = transform.rotation;
         if (Input.GetKey(KeyCode.A) || Input.GetKey(KeyCode.Q))
         {
             if (!IsWallInDirection(Vector2.left))
@@ -64,7 +64,7 @@ public class PlayerController : MonoBehaviour
                 // The player moves by transform, not through the rigidbody, so walls stop it only
                 // through IsWallInDirection.
                 transform.position += Vector3.left * strafeSpeed * Time.deltaTime;
-                triggerRot = Quaternion.Euler(0f, 180f, 0f);
+                targetRotation = Quaternion.Euler(0f, 180f, 0f);
             }
         }
         if (Input.GetKey(KeyCode.D))
@@ -72,12 +72,12 @@ public class PlayerController : MonoBehaviour
             if (!IsWallInDirection(Vector2.right))  
             {
                 transform.position += Vector3.right * strafeSpeed * Time.deltaTime;
-                triggerRot = Quaternion.Euler(0f, 0f, 0f); 
+                targetRotation = Quaternion.Euler(0f, 0f, 0f); 
             }
         }
 
 
-        transform.rotation = triggerRot;
+        transform.rotation = targetRotation;
     }
     void HandleJump()
     {
@@ -166,11 +166,11 @@ public class PlayerController : MonoBehaviour
                 rb.velocity = new Vector2(shootDirection * shurikenSpeed, 0f);
             }
 
-            Collider2D sConst = shuriken.GetComponent<Collider2D>();
+            Collider2D shurikenCollider = shuriken.GetComponent<Collider2D>();
 
-            if (col != null && sConst != null)
+            if (col != null && shurikenCollider != null)
             {
-                Physics2D.IgnoreCollision(sConst, col);
+                Physics2D.IgnoreCollision(shurikenCollider, col);
             }
 
             // Flips the shuriken's scale so those thrown left are mirrored.
@@ -216,10 +216,9 @@ public class PlayerController : MonoBehaviour
         // The landing point is kept within x from -8.4 to 8.4, but the ray still checks the full 5
         // units.
         endPosition.x = Mathf.Clamp(endPosition.x, -8.4f, 8.4f);
-        float rayDistance = dashDistance;
 
         // RaycastAll returns every collider along the path, so one dash can slash several enemies.
-        RaycastHit2D[] hits = Physics2D.RaycastAll(startPosition, Vector2.right * dashDirection, rayDistance);
+        RaycastHit2D[] hits = Physics2D.RaycastAll(startPosition, Vector2.right * dashDirection, dashDistance);
 
         foreach (RaycastHit2D hit in hits)
         {
