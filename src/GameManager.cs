@@ -46,9 +46,6 @@ public class GameManager : MonoBehaviour
 
         currentSceneIndex = SceneManager.GetActiveScene().buildIndex;
 
-        if (door != null)
-            doorAnimator = door.GetComponent<Animator>();
-
         if (doorAnimator != null)
         {
             doorAnimator.SetBool("ignoreTimeToSpawn", true);
@@ -250,7 +247,7 @@ public class GameManager : MonoBehaviour
     private void MarkLevelCompleted()
     {
         // Progress is stored zero-based: scene 1 saves 0, scene 4 saves 3; scene 0 is never saved.
-        int completedLevel = currentSceneIndex - 1;
+        int completedLevel = currentSceneIndex - FIRST_LEVEL_SCENE_INDEX;
 
         if(completedLevel >= 0)
         {
