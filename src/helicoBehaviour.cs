@@ -36,8 +36,7 @@ public class helicoBehaviour : MonoBehaviour
         // scene start point is ignored except for z.
         float newX = Mathf.Sin(t * horizontalSpeed) * 9f;
         float newY = Mathf.Sin(t * verticalSpeed) * 2.5f + 12.5f;
-        Vector3 newPosition = new Vector3(0 + newX, newY, startPosition.z);
-        transform.position = newPosition;
+        transform.position = new Vector3(newX, newY, startPosition.z);
         float deltaX = transform.position.x - lastX;
         // Flipping needs movement over 0.01 units to avoid jitter at the turning points of the
         // swing.
